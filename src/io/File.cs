@@ -114,7 +114,7 @@ namespace galdalio.sw.libary.system.io
                     {
                         // FileShare.None keeps other handles from opening the file until the bytes
                         // are written.
-                        using (FileStream fs = System.IO.File.Open(FileInfo.FullName, FileMode.Append, FileAccess.ReadWrite, FileShare.None))
+                        using (FileStream fs = System.IO.File.Open(FileInfo.FullName, FileMode.Append, FileAccess.Write, FileShare.None))
                         {
                             fs.Write(Data, 0, Data.Length);
                         }

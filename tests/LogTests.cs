@@ -1,0 +1,72 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using galdalio.sw.libary.system.io;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace galdalio.sw.libary.system.Tests
+{
+    public class LogTests : FolderTest
+    {
+        private string[] Lines(string Path) => System.IO.File.Exists(Path) ? System.IO.File.ReadAllLines(Path) : new string[0];
+
+        [Fact]
+        public void TheBackgroundTaskAppendsEachEntryAsALine() {
+            string Path = Combine("app.log");
+            System.IO.TextWriter Console = System.Console.Out;
+            System.IO.StringWriter Echo = new System.IO.StringWriter();
+            System.Console.SetOut(Echo);
+            long Before, After;
+            Log Log = new Log(new LogConfiguration { Path = Path, QueueInterval = 100 });
+            try {
+                Before = DateTime.Now.Ticks;
+                Assert.True(Log.Write(LogEventLevel.INFORMATION, "started", "port 8080", "svc-1"));
+                After = DateTime.Now.Ticks;
+            }
+            finally {
+                System.Console.SetOut(Console);
+            }
+            Assert.True(SpinWait.SpinUntil(() => Lines(Path).Length == 1, 10000));
+            Assert.True(Log.Stop());
+
+            JObject Line = JObject.Parse(Lines(Path)[0].TrimEnd(','));
+            Assert.Equal("INFORMATION", (string)Line["EventLevel"]);
+            Assert.Equal("started", (string)Line["Message"]);
+            Assert.Equal("port 8080", (string)Line["Detail"]);
+            Assert.Equal("svc-1", (string)Line["Id"]);
+            Assert.Equal(nameof(TheBackgroundTaskAppendsEachEntryAsALine), (string)Line["CallerMemberName"]);
+            Assert.EndsWith("LogTests.cs", (string)Line["CallerFilePath"]);
+            Assert.True((int)Line["CallerLineNumber"] > 0);
+            Assert.Contains("LOG: " + (string)Line["TimeStamp"] + " INFORMATION > started", Echo.ToString());
+        }
+
+        [Fact]
+        public async Task StopWritesWhatIsStillQueued() {
+            string Path = Combine("app.log");
+            Log Log = new Log { Configuration = new LogConfiguration { Path = Path, QueueInterval = 60000, OutputConsole = false } };
+            Assert.True(await Log.StartAsync());
+            // The background task drains once at start, then sleeps for the whole test.
+            await Task.Delay(500);
+            Assert.True(Log.Write(new LogEntry { EventLevel = LogEventLevel.DEBUG, Message = "entry" }));
+            Assert.True(Log.Write(LogEventLevel.ERROR, new InvalidOperationException("boom")));
+            Assert.True(await Log.WriteAsync(new LogEntry { EventLevel = LogEventLevel.DEBUG, Message = "async entry" }));
+            Assert.True(await Log.WriteAsync(LogEventLevel.WARNING, "async message"));
+            Assert.True(await Log.WriteAsync(LogEventLevel.FATAL, new Exception("async boom")));
+            Assert.Empty(Lines(Path));
+            Assert.True(await Log.StopAsync());
+
+            string[] Messages = Lines(Path).Select(Line => (string)JObject.Parse(Line.TrimEnd(','))["Message"]).ToArray();
+            Assert.Equal(new[] { "entry", "boom", "async entry", "async message", "async boom" }, Messages);
+        }
+
+        [Fact]
+        public void ANullEntryReturnsFalseAndANullExceptionThrows() {
+            Log Log = new Log();
+            Assert.False(Log.Write((LogEntry)null));
+            Assert.Throws<Exception>(() => Log.Write(LogEventLevel.ERROR, (Exception)null));
+        }
+    }
+}
