@@ -25,6 +25,26 @@ namespace galdalio.sw.libary.system.Tests
         }
 
         [Fact]
+        public void AShorterByteWriteLeavesExactlyTheNewBytes() {
+            string Bytes = Combine("data.bin");
+            File.Write(Bytes, new byte[] { 1, 2, 3, 4, 5 });
+            Assert.True(File.Write(Bytes, new byte[] { 9 }));
+            Assert.Equal(new byte[] { 9 }, File.ReadBytes(Bytes));
+        }
+
+        [Fact]
+        public async Task WritersAndReadersOfOneFileTakeTurns() {
+            string Shared = Combine("shared.txt");
+            // A thread of its own for each task, so that they really run at once.
+            Task[] Tasks = Enumerable.Range(0, 24).Select(N => Task.Factory.StartNew(() => {
+                if (N % 4 == 3) File.ReadAsString(Shared);
+                else Assert.True(File.Write(Shared, "line" + N + "\n", true));
+            }, TaskCreationOptions.LongRunning)).ToArray();
+            await Task.WhenAll(Tasks).WaitAsync(TimeSpan.FromSeconds(30));
+            Assert.Equal(18, System.IO.File.ReadAllLines(Shared).Distinct().Count());
+        }
+
+        [Fact]
         public void AMissingFileReadsAsEmptyOrNull() {
             Assert.Equal("", File.ReadAsString(Combine("missing.txt")));
             Assert.Null(File.ReadBytes(Combine("missing.bin")));

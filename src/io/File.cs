@@ -33,6 +33,7 @@ namespace galdalio.sw.libary.system.io
             FileInfo FileInfo = new FileInfo(Path);
             if (FileInfo == null) throw new Exception("File path specification error");
             System.Threading.Mutex Mutex = null;
+            bool Locked = false;
             try
             {
                 try
@@ -52,6 +53,7 @@ namespace galdalio.sw.libary.system.io
                 // Without a timeout this waits indefinitely for other holders of the same name.
                 if (Mutex.WaitOne())
                 {
+                    Locked = true;
                     //ロック取得
                     if (Append)
                         System.IO.File.AppendAllText(FileInfo.FullName, Data);
@@ -67,6 +69,8 @@ namespace galdalio.sw.libary.system.io
                 return false;
             }
             finally {
+                // Only the thread whose WaitOne took the lock releases it.
+                if (Locked) Mutex.ReleaseMutex();
                 // This closes this process's handle. The named mutex stays alive while any other
                 // process still holds one.
                 Mutex?.Dispose();
@@ -97,6 +101,7 @@ namespace galdalio.sw.libary.system.io
 
             //システムのロックに入る
             System.Threading.Mutex Mutex = null;
+            bool Locked = false;
             try
             {
                 try
@@ -109,6 +114,7 @@ namespace galdalio.sw.libary.system.io
                 }
                 if (Mutex.WaitOne())
                 {
+                    Locked = true;
                     //ロック取得
                     if (Append)
                     {
@@ -121,7 +127,7 @@ namespace galdalio.sw.libary.system.io
                     }
                     else
                     {
-                        using (FileStream fs = System.IO.File.Open(FileInfo.FullName, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None))
+                        using (FileStream fs = System.IO.File.Open(FileInfo.FullName, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
                         {
                             fs.Write(Data, 0, Data.Length);
                         }
@@ -133,6 +139,7 @@ namespace galdalio.sw.libary.system.io
                 return false;
             }
             finally {
+                if (Locked) Mutex.ReleaseMutex();
                 Mutex?.Dispose();
                 Mutex = null;
                 FileInfo = null;
@@ -190,6 +197,7 @@ namespace galdalio.sw.libary.system.io
             FileInfo FileInfo = new FileInfo(Path);
             if (FileInfo == null) throw new Exception("File path specification error");
             System.Threading.Mutex Mutex = null;
+            bool Locked = false;
             try
             {
                 try
@@ -202,6 +210,7 @@ namespace galdalio.sw.libary.system.io
                 }
                 if (Mutex.WaitOne())
                 {
+                    Locked = true;
                     // The file is read line by line while the lock is held.
                     using (System.IO.StreamReader r = System.IO.File.OpenText(FileInfo.FullName))
                     {
@@ -225,6 +234,7 @@ namespace galdalio.sw.libary.system.io
                 return string.Empty;
             }
             finally {
+                if (Locked) Mutex.ReleaseMutex();
                 Mutex?.Dispose();
                 Mutex = null;
                 FileInfo = null;
@@ -255,6 +265,7 @@ namespace galdalio.sw.libary.system.io
             FileInfo FileInfo = new FileInfo(Path);
             if (FileInfo == null) throw new Exception("File/Path specification error");
             System.Threading.Mutex Mutex = null;
+            bool Locked = false;
             try
             {
                 try
@@ -267,6 +278,7 @@ namespace galdalio.sw.libary.system.io
                 }
                 if (Mutex.WaitOne())
                 {
+                    Locked = true;
                     using (System.IO.FileStream fs = System.IO.File.Open(FileInfo.FullName, FileMode.Open, FileAccess.Read))
                     {
                         fs.Seek(0, SeekOrigin.Begin);
@@ -303,6 +315,7 @@ namespace galdalio.sw.libary.system.io
                 return null;
             }
             finally {
+                if (Locked) Mutex.ReleaseMutex();
                 Mutex?.Dispose();
                 Mutex = null;
                 FileInfo = null;
