@@ -40,6 +40,10 @@ namespace galdalio.sw.libary.system.Tests
             Assert.Equal(nameof(TheBackgroundTaskAppendsEachEntryAsALine), (string)Line["CallerMemberName"]);
             Assert.EndsWith("LogTests.cs", (string)Line["CallerFilePath"]);
             Assert.True((int)Line["CallerLineNumber"] > 0);
+            long Ticks = (long)Line["TimeStampTicks"];
+            Assert.InRange(Ticks, Before, After);
+            DateTime Stamp = DateTime.ParseExact((string)Line["TimeStamp"], "yyyy/MM/dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
+            Assert.Equal(Ticks / TimeSpan.TicksPerMillisecond, Stamp.Ticks / TimeSpan.TicksPerMillisecond);
             Assert.Contains("LOG: " + (string)Line["TimeStamp"] + " INFORMATION > started", Echo.ToString());
         }
 

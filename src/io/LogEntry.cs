@@ -8,6 +8,15 @@ namespace galdalio.sw.libary.system.io
     public class LogEntry
     {
         /// <summary>
+        /// One DateTime.Now, taken when the entry is created, gives both time stamps.
+        /// </summary>
+        public LogEntry() {
+            System.DateTime Now = System.DateTime.Now;
+            TimeStampTicks = Now.Ticks;
+            TimeStamp = Now.ToString("yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
         /// ログティック数(Read-Only)
         /// </summary>
         public long TimeStampTicks { get; }
