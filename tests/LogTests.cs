@@ -29,10 +29,11 @@ namespace galdalio.sw.libary.system.Tests
             finally {
                 System.Console.SetOut(Console);
             }
-            Assert.True(SpinWait.SpinUntil(() => Lines(Path).Length == 1, 10000));
+            // Waits for the whole line, new line included, so that a line still being written is not read.
+            Assert.True(SpinWait.SpinUntil(() => System.IO.File.Exists(Path) && System.IO.File.ReadAllText(Path).EndsWith(Environment.NewLine), 10000));
             Assert.True(Log.Stop());
 
-            JObject Line = JObject.Parse(Lines(Path)[0].TrimEnd(','));
+            JObject Line = JObject.Parse(Assert.Single(Lines(Path)).TrimEnd(','));
             Assert.Equal("INFORMATION", (string)Line["EventLevel"]);
             Assert.Equal("started", (string)Line["Message"]);
             Assert.Equal("port 8080", (string)Line["Detail"]);
