@@ -60,11 +60,27 @@ namespace galdalio.sw.libary.system.Tests
             Assert.True(await Log.WriteAsync(new LogEntry { EventLevel = LogEventLevel.DEBUG, Message = "async entry" }));
             Assert.True(await Log.WriteAsync(LogEventLevel.WARNING, "async message"));
             Assert.True(await Log.WriteAsync(LogEventLevel.FATAL, new Exception("async boom")));
+            // Quotes, backslashes and line breaks stay inside their JSON strings.
+            Assert.True(Log.Write(LogEventLevel.INFORMATION, "say \"hi\"", "C:\\logs\n"));
             Assert.Empty(Lines(Path));
             Assert.True(await Log.StopAsync());
 
             string[] Messages = Lines(Path).Select(Line => (string)JObject.Parse(Line.TrimEnd(','))["Message"]).ToArray();
-            Assert.Equal(new[] { "entry", "boom", "async entry", "async message", "async boom" }, Messages);
+            Assert.Equal(new[] { "entry", "boom", "async entry", "async message", "async boom", "say \"hi\"" }, Messages);
+            Assert.Equal("C:\\logs\n", (string)JObject.Parse(Lines(Path).Last().TrimEnd(','))["Detail"]);
+        }
+
+        [Fact]
+        public async Task WritersOnManyThreadsLoseNoEntry() {
+            string Path = Combine("app.log");
+            Log Log = new Log(new LogConfiguration { Path = Path, QueueInterval = 1, OutputConsole = false });
+            // Callers on threads of their own enqueue while the background task drains the queue.
+            Task[] Tasks = Enumerable.Range(0, 4).Select(N => Task.Factory.StartNew(() => {
+                for (int I = 0; I < 2000; I++) Log.Write(LogEventLevel.INFORMATION, N + "-" + I);
+            }, TaskCreationOptions.LongRunning)).ToArray();
+            await Task.WhenAll(Tasks);
+            Assert.True(Log.Stop());
+            Assert.Equal(8000, Lines(Path).Distinct().Count());
         }
 
         [Fact]

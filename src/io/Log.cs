@@ -1,9 +1,10 @@
 using System;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
 
 namespace galdalio.sw.libary.system.io
 {
@@ -25,8 +26,9 @@ namespace galdalio.sw.libary.system.io
         #region Private
         /// <summary>
         /// キューWriteValue/Read (OnWindowsService) :line1-9
+        /// Callers' threads, the background task and Stop use it at once, so it is a concurrent queue.
         /// </summary>
-        private Queue<LogEntry> _LogEntryQueue { get; set; }
+        private ConcurrentQueue<LogEntry> _LogEntryQueue { get; set; } = new ConcurrentQueue<LogEntry>();
         /// <summary>
         /// スレッド参照(ローカル)
         /// </summary>
@@ -75,7 +77,7 @@ namespace galdalio.sw.libary.system.io
                 // When the task is already running, Start does nothing and still returns true.
                 if (!_IsRunning) {
                     _LocalTask = null;
-                    if (_LogEntryQueue == null) _LogEntryQueue = new Queue<LogEntry>();
+                    if (_LogEntryQueue == null) _LogEntryQueue = new ConcurrentQueue<LogEntry>();
                     _IsRunning = true;
                     _CancellationTokenSource = new CancellationTokenSource();
                     _CancellationToken = _CancellationTokenSource.Token;
@@ -104,7 +106,7 @@ namespace galdalio.sw.libary.system.io
             try {
                 if (!_IsRunning) {
                     _LocalTask = null;
-                    if (_LogEntryQueue == null) _LogEntryQueue = new Queue<LogEntry>();
+                    if (_LogEntryQueue == null) _LogEntryQueue = new ConcurrentQueue<LogEntry>();
                     _IsRunning = true;
                     _CancellationTokenSource = new CancellationTokenSource();
                     _CancellationToken = _CancellationTokenSource.Token;
@@ -130,13 +132,14 @@ namespace galdalio.sw.libary.system.io
         public bool Stop() {
             try {
                 if (_CancellationTokenSource != null) _CancellationTokenSource.Cancel();
-                // Clearing the flag ends the background loop after its current sleep. The entries
-                // still queued are then written on the caller's thread.
+                // Cancelling wakes the background loop from its sleep and clearing the flag ends it.
+                // Stop waits for it to end, then writes the entries still queued on the caller's thread.
                 _IsRunning = false;
+                if (_LocalTask != null) Task.WaitAny(_LocalTask);
 
                 //dequeue remaining
                 if (_LogEntryQueue != null) {
-                    while (_LogEntryQueue.Count > 0)  ProcessQueueWrite(_LogEntryQueue.Dequeue());
+                    while (_LogEntryQueue.TryDequeue(out LogEntry Entry))  ProcessQueueWrite(Entry);
                 }
                 return true;
             }
@@ -156,13 +159,14 @@ namespace galdalio.sw.libary.system.io
         public async Task<bool> StopAsync() {
             try {
                 if (_CancellationTokenSource != null) _CancellationTokenSource.Cancel();
-                // Clearing the flag ends the background loop after its current sleep. The entries
-                // still queued are then written on the caller's thread.
+                // Cancelling wakes the background loop from its sleep and clearing the flag ends it.
+                // Stop waits for it to end, then writes the entries still queued on the caller's thread.
                 _IsRunning = false;
+                if (_LocalTask != null) await Task.WhenAny(_LocalTask);
 
                 //dequeue remaining
                 if (_LogEntryQueue != null) {
-                    while (_LogEntryQueue.Count > 0)  await ProcessQueueWriteAsync(_LogEntryQueue.Dequeue());
+                    while (_LogEntryQueue.TryDequeue(out LogEntry Entry))  await ProcessQueueWriteAsync(Entry);
                 }
                 return true;
             }
@@ -185,9 +189,9 @@ namespace galdalio.sw.libary.system.io
             while (_IsRunning) {
                 try {
                     #region process --> exhausively 激しく/徹底的に
-                    if (_LogEntryQueue == null) _LogEntryQueue = new Queue<LogEntry>();
+                    if (_LogEntryQueue == null) _LogEntryQueue = new ConcurrentQueue<LogEntry>();
                     if (_LogEntryQueue.Count > 0) {
-                        while (_LogEntryQueue.Count > 0) await ProcessQueueWriteAsync(_LogEntryQueue.Dequeue());
+                        while (_LogEntryQueue.TryDequeue(out LogEntry Entry)) await ProcessQueueWriteAsync(Entry);
                     }
                     #endregion
                 }
@@ -197,8 +201,8 @@ namespace galdalio.sw.libary.system.io
                 finally {
                 }
                 // This blocks a pool thread. A new entry can wait up to QueueInterval before it is
-                // written; with the default that is 10000 ms.
-                System.Threading.Thread.Sleep(Configuration.QueueInterval);
+                // written; with the default that is 10000 ms. Stop's cancel ends the wait at once.
+                _CancellationToken.WaitHandle.WaitOne(Configuration.QueueInterval);
             }
         }
 
@@ -212,18 +216,18 @@ namespace galdalio.sw.libary.system.io
                 //JSON形式に変換
                 //！！末尾に`,`を追加すること！！
                 string StrBS = "\"";
-                // Each entry is built by hand as one JSON-style line. Field values are inserted
-                // exactly as they are.
+                // Each entry is built by hand as one JSON-style line. Text values are written as
+                // JSON strings, so quotes, backslashes and line breaks are escaped.
                 string StrJson = "{ ";
                 StrJson += string.Format("{0}TimeStampTicks{1}: {2}, ", StrBS, StrBS, Entry.TimeStampTicks.ToString());
                 StrJson += string.Format("{0}TimeStamp{1}: {2}{3}{4}, ", StrBS, StrBS, StrBS, Entry.TimeStamp, StrBS);
                 StrJson += string.Format("{0}EventLevel{1}: {2}{3}{4}, ", StrBS, StrBS, StrBS, Entry.EventLevel.ToString(), StrBS);
-                StrJson += string.Format("{0}Message{1}: {2}{3}{4}, ", StrBS, StrBS, StrBS, Entry.Message, StrBS);
-                StrJson += string.Format("{0}Detail{1}: {2}{3}{4}, ", StrBS, StrBS, StrBS, Entry.Detail, StrBS);
-                StrJson += string.Format("{0}CallerMemberName{1}: {2}{3}{4}, ", StrBS, StrBS, StrBS, Entry.CallerMemberName, StrBS);
-                StrJson += string.Format("{0}CallerFilePath{1}: {2}{3}{4}, ", StrBS, StrBS, StrBS, Entry.CallerFilePath, StrBS);
+                StrJson += string.Format("{0}Message{1}: {2}, ", StrBS, StrBS, JsonConvert.ToString(Entry.Message ?? ""));
+                StrJson += string.Format("{0}Detail{1}: {2}, ", StrBS, StrBS, JsonConvert.ToString(Entry.Detail ?? ""));
+                StrJson += string.Format("{0}CallerMemberName{1}: {2}, ", StrBS, StrBS, JsonConvert.ToString(Entry.CallerMemberName ?? ""));
+                StrJson += string.Format("{0}CallerFilePath{1}: {2}, ", StrBS, StrBS, JsonConvert.ToString(Entry.CallerFilePath ?? ""));
                 StrJson += string.Format("{0}CallerLineNumber{1}: {2}, ", StrBS, StrBS, Entry.CallerLineNumber.ToString());
-                StrJson += string.Format("{0}Id{1}: {2}{3}{4} ", StrBS, StrBS, StrBS, Entry.Id, StrBS);
+                StrJson += string.Format("{0}Id{1}: {2} ", StrBS, StrBS, JsonConvert.ToString(Entry.Id ?? ""));
                 // Every record ends with "}," and a newline, so the file is a series of
                 // comma-terminated objects rather than one JSON document.
                 StrJson = StrJson + " }," + System.Environment.NewLine;
@@ -257,12 +261,12 @@ namespace galdalio.sw.libary.system.io
                 StrJson += string.Format("{0}TimeStampTicks{1}: {2}, ", StrBS, StrBS, Entry.TimeStampTicks.ToString());
                 StrJson += string.Format("{0}TimeStamp{1}: {2}{3}{4}, ", StrBS, StrBS, StrBS, Entry.TimeStamp, StrBS);
                 StrJson += string.Format("{0}EventLevel{1}: {2}{3}{4}, ", StrBS, StrBS, StrBS, Entry.EventLevel.ToString(), StrBS);
-                StrJson += string.Format("{0}Message{1}: {2}{3}{4}, ", StrBS, StrBS, StrBS, Entry.Message, StrBS);
-                StrJson += string.Format("{0}Detail{1}: {2}{3}{4}, ", StrBS, StrBS, StrBS, Entry.Detail, StrBS);
-                StrJson += string.Format("{0}CallerMemberName{1}: {2}{3}{4}, ", StrBS, StrBS, StrBS, Entry.CallerMemberName, StrBS);
-                StrJson += string.Format("{0}CallerFilePath{1}: {2}{3}{4}, ", StrBS, StrBS, StrBS, Entry.CallerFilePath, StrBS);
+                StrJson += string.Format("{0}Message{1}: {2}, ", StrBS, StrBS, JsonConvert.ToString(Entry.Message ?? ""));
+                StrJson += string.Format("{0}Detail{1}: {2}, ", StrBS, StrBS, JsonConvert.ToString(Entry.Detail ?? ""));
+                StrJson += string.Format("{0}CallerMemberName{1}: {2}, ", StrBS, StrBS, JsonConvert.ToString(Entry.CallerMemberName ?? ""));
+                StrJson += string.Format("{0}CallerFilePath{1}: {2}, ", StrBS, StrBS, JsonConvert.ToString(Entry.CallerFilePath ?? ""));
                 StrJson += string.Format("{0}CallerLineNumber{1}: {2}, ", StrBS, StrBS, Entry.CallerLineNumber.ToString());
-                StrJson += string.Format("{0}Id{1}: {2}{3}{4} ", StrBS, StrBS, StrBS, Entry.Id, StrBS);
+                StrJson += string.Format("{0}Id{1}: {2} ", StrBS, StrBS, JsonConvert.ToString(Entry.Id ?? ""));
                 StrJson = StrJson + " }," + System.Environment.NewLine;
 
 
@@ -292,7 +296,7 @@ namespace galdalio.sw.libary.system.io
                 // throwing.
                 if (Entry == null) throw new Exception("Entry object is [null]");
 
-                if (_LogEntryQueue == null) _LogEntryQueue = new Queue<LogEntry>();
+                if (_LogEntryQueue == null) _LogEntryQueue = new ConcurrentQueue<LogEntry>();
                 // Enqueueing is the only work done here. The disk write happens later on the
                 // background task or in Stop.
                 _LogEntryQueue.Enqueue(Entry);
