@@ -26,6 +26,7 @@ namespace galdalio.sw.libary.system.Tests
             Assert.True(await Entity.WriteAsync(new OrderItem { Name = "cup", Count = 2 }, Given));
             Assert.Equal("cup", Entity.Read<OrderItem>(Given).Name);
             Assert.Equal(2, (await Entity.ReadAsync<OrderItem>(Path: Given)).Count);
+            Assert.Equal(2, (await Entity.ReadAsync<OrderItem>(Given)).Count);
         }
 
         [Fact]

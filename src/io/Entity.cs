@@ -71,6 +71,7 @@ namespace galdalio.sw.libary.system.io
         /// <returns>取得したエンティティ</returns>
         public static async Task<T> ReadAsync<T>(string Filename = "", string Path = "") {
             FileInfo FileInfo = new FileInfo(string.Format("{0}.ajson", typeof(T).Name.ToLower()));
+            if (!string.IsNullOrEmpty(Filename)) FileInfo = new FileInfo(string.Format("{0}", Filename));
             if (!string.IsNullOrEmpty(Path)) FileInfo = new FileInfo(string.Format("{0}", Path));
             return await Serialization.DeserializeObjectAsync<T>(await File.ReadStringAsync(FileInfo.FullName));
         }
