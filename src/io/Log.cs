@@ -215,19 +215,19 @@ namespace galdalio.sw.libary.system.io
                 #region process --> exhausively 激しく/徹底的に
                 //JSON形式に変換
                 //！！末尾に`,`を追加すること！！
-                string StrBS = "\"";
+                string StrQuote = "\"";
                 // Each entry is built by hand as one JSON-style line. Text values are written as
                 // JSON strings, so quotes, backslashes and line breaks are escaped.
                 string StrJson = "{ ";
-                StrJson += string.Format("{0}TimeStampTicks{1}: {2}, ", StrBS, StrBS, Entry.TimeStampTicks.ToString());
-                StrJson += string.Format("{0}TimeStamp{1}: {2}{3}{4}, ", StrBS, StrBS, StrBS, Entry.TimeStamp, StrBS);
-                StrJson += string.Format("{0}EventLevel{1}: {2}{3}{4}, ", StrBS, StrBS, StrBS, Entry.EventLevel.ToString(), StrBS);
-                StrJson += string.Format("{0}Message{1}: {2}, ", StrBS, StrBS, JsonConvert.ToString(Entry.Message ?? ""));
-                StrJson += string.Format("{0}Detail{1}: {2}, ", StrBS, StrBS, JsonConvert.ToString(Entry.Detail ?? ""));
-                StrJson += string.Format("{0}CallerMemberName{1}: {2}, ", StrBS, StrBS, JsonConvert.ToString(Entry.CallerMemberName ?? ""));
-                StrJson += string.Format("{0}CallerFilePath{1}: {2}, ", StrBS, StrBS, JsonConvert.ToString(Entry.CallerFilePath ?? ""));
-                StrJson += string.Format("{0}CallerLineNumber{1}: {2}, ", StrBS, StrBS, Entry.CallerLineNumber.ToString());
-                StrJson += string.Format("{0}Id{1}: {2} ", StrBS, StrBS, JsonConvert.ToString(Entry.Id ?? ""));
+                StrJson += string.Format("{0}TimeStampTicks{1}: {2}, ", StrQuote, StrQuote, Entry.TimeStampTicks.ToString());
+                StrJson += string.Format("{0}TimeStamp{1}: {2}{3}{4}, ", StrQuote, StrQuote, StrQuote, Entry.TimeStamp, StrQuote);
+                StrJson += string.Format("{0}EventLevel{1}: {2}{3}{4}, ", StrQuote, StrQuote, StrQuote, Entry.EventLevel.ToString(), StrQuote);
+                StrJson += string.Format("{0}Message{1}: {2}, ", StrQuote, StrQuote, JsonConvert.ToString(Entry.Message ?? ""));
+                StrJson += string.Format("{0}Detail{1}: {2}, ", StrQuote, StrQuote, JsonConvert.ToString(Entry.Detail ?? ""));
+                StrJson += string.Format("{0}CallerMemberName{1}: {2}, ", StrQuote, StrQuote, JsonConvert.ToString(Entry.CallerMemberName ?? ""));
+                StrJson += string.Format("{0}CallerFilePath{1}: {2}, ", StrQuote, StrQuote, JsonConvert.ToString(Entry.CallerFilePath ?? ""));
+                StrJson += string.Format("{0}CallerLineNumber{1}: {2}, ", StrQuote, StrQuote, Entry.CallerLineNumber.ToString());
+                StrJson += string.Format("{0}Id{1}: {2} ", StrQuote, StrQuote, JsonConvert.ToString(Entry.Id ?? ""));
                 // Every record ends with "}," and a newline, so the file is a series of
                 // comma-terminated objects rather than one JSON document.
                 StrJson = StrJson + " }," + System.Environment.NewLine;
@@ -256,17 +256,17 @@ namespace galdalio.sw.libary.system.io
                 #region process --> exhausively 激しく/徹底的に
                 //JSON形式に変換
                 //！！末尾に`,`を追加すること！！
-                string StrBS = "\"";
+                string StrQuote = "\"";
                 string StrJson = "{ ";
-                StrJson += string.Format("{0}TimeStampTicks{1}: {2}, ", StrBS, StrBS, Entry.TimeStampTicks.ToString());
-                StrJson += string.Format("{0}TimeStamp{1}: {2}{3}{4}, ", StrBS, StrBS, StrBS, Entry.TimeStamp, StrBS);
-                StrJson += string.Format("{0}EventLevel{1}: {2}{3}{4}, ", StrBS, StrBS, StrBS, Entry.EventLevel.ToString(), StrBS);
-                StrJson += string.Format("{0}Message{1}: {2}, ", StrBS, StrBS, JsonConvert.ToString(Entry.Message ?? ""));
-                StrJson += string.Format("{0}Detail{1}: {2}, ", StrBS, StrBS, JsonConvert.ToString(Entry.Detail ?? ""));
-                StrJson += string.Format("{0}CallerMemberName{1}: {2}, ", StrBS, StrBS, JsonConvert.ToString(Entry.CallerMemberName ?? ""));
-                StrJson += string.Format("{0}CallerFilePath{1}: {2}, ", StrBS, StrBS, JsonConvert.ToString(Entry.CallerFilePath ?? ""));
-                StrJson += string.Format("{0}CallerLineNumber{1}: {2}, ", StrBS, StrBS, Entry.CallerLineNumber.ToString());
-                StrJson += string.Format("{0}Id{1}: {2} ", StrBS, StrBS, JsonConvert.ToString(Entry.Id ?? ""));
+                StrJson += string.Format("{0}TimeStampTicks{1}: {2}, ", StrQuote, StrQuote, Entry.TimeStampTicks.ToString());
+                StrJson += string.Format("{0}TimeStamp{1}: {2}{3}{4}, ", StrQuote, StrQuote, StrQuote, Entry.TimeStamp, StrQuote);
+                StrJson += string.Format("{0}EventLevel{1}: {2}{3}{4}, ", StrQuote, StrQuote, StrQuote, Entry.EventLevel.ToString(), StrQuote);
+                StrJson += string.Format("{0}Message{1}: {2}, ", StrQuote, StrQuote, JsonConvert.ToString(Entry.Message ?? ""));
+                StrJson += string.Format("{0}Detail{1}: {2}, ", StrQuote, StrQuote, JsonConvert.ToString(Entry.Detail ?? ""));
+                StrJson += string.Format("{0}CallerMemberName{1}: {2}, ", StrQuote, StrQuote, JsonConvert.ToString(Entry.CallerMemberName ?? ""));
+                StrJson += string.Format("{0}CallerFilePath{1}: {2}, ", StrQuote, StrQuote, JsonConvert.ToString(Entry.CallerFilePath ?? ""));
+                StrJson += string.Format("{0}CallerLineNumber{1}: {2}, ", StrQuote, StrQuote, Entry.CallerLineNumber.ToString());
+                StrJson += string.Format("{0}Id{1}: {2} ", StrQuote, StrQuote, JsonConvert.ToString(Entry.Id ?? ""));
                 StrJson = StrJson + " }," + System.Environment.NewLine;
 
 
