@@ -63,7 +63,7 @@ namespace galdalio.sw.libary.system.io
                 }
                 return true;
             }
-            catch (Exception e) {
+            catch (Exception) {
                 // Any failure, including failure to create or open the mutex, is reported as false
                 // rather than thrown.
                 return false;
@@ -95,7 +95,7 @@ namespace galdalio.sw.libary.system.io
             long IntervalSize = 1024)
         {
             // A null or zero-length array throws.
-            if (string.IsNullOrWhiteSpace(Path) || Data == null || Data?.Length < 1) throw new Exception("Parameter input error");
+            if (string.IsNullOrWhiteSpace(Path) || Data == null || Data.Length < 1) throw new Exception("Parameter input error");
             FileInfo FileInfo = new FileInfo(Path);
             if (FileInfo == null) throw new Exception("File path specification error");
 
@@ -135,7 +135,7 @@ namespace galdalio.sw.libary.system.io
                 }
                 return true;
             }
-            catch (Exception e) {
+            catch (Exception) {
                 return false;
             }
             finally {
@@ -229,7 +229,7 @@ namespace galdalio.sw.libary.system.io
                 }
                 return string.Empty;
             }
-            catch (Exception e) {
+            catch (Exception) {
                 // A missing file or any other failure returns an empty string, not an exception.
                 return string.Empty;
             }
@@ -310,7 +310,7 @@ namespace galdalio.sw.libary.system.io
 
                 return null;
             }
-            catch (Exception e) {
+            catch (Exception) {
                 // Any failure returns null rather than throwing.
                 return null;
             }
