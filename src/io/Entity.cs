@@ -26,7 +26,7 @@ namespace galdalio.sw.libary.system.io
             // directory. For example, type OrderItem is stored as orderitem.ajson.
             FileInfo FileInfo = new FileInfo(string.Format("{0}.ajson", typeof(T).Name.ToLower()));
             // A non-empty Path replaces the default name completely and is used as given.
-            if (!string.IsNullOrEmpty(Path)) FileInfo = new FileInfo(string.Format("{0}", Path));
+            if (!string.IsNullOrEmpty(Path)) FileInfo = new FileInfo(Path);
             return File.Write(FileInfo.FullName, Serialization.SerializeObject(Data));
         }
 
@@ -41,7 +41,7 @@ namespace galdalio.sw.libary.system.io
         public static async Task<bool> WriteAsync<T>(T Data, string Path = "") {
             if (Data == null) throw new System.Exception("Parameter input error");
             FileInfo FileInfo = new FileInfo(string.Format("{0}.ajson", typeof(T).Name.ToLower()));
-            if (!string.IsNullOrEmpty(Path)) FileInfo = new FileInfo(string.Format("{0}", Path));
+            if (!string.IsNullOrEmpty(Path)) FileInfo = new FileInfo(Path);
             return await File.WriteAsync(FileInfo.FullName, await Serialization.SerializeObjectAsync(Data));
         }
         #endregion
@@ -55,7 +55,7 @@ namespace galdalio.sw.libary.system.io
         /// <returns>取得したエンティティ</returns>
         public static T Read<T>(string Path = "") {
             FileInfo FileInfo = new FileInfo(string.Format("{0}.ajson", typeof(T).Name.ToLower()));
-            if (!string.IsNullOrEmpty(Path)) FileInfo = new FileInfo(string.Format("{0}", Path));
+            if (!string.IsNullOrEmpty(Path)) FileInfo = new FileInfo(Path);
 
             // An unreadable or missing file reaches the deserializer as an empty string, because
             // File.ReadAsString returns that on failure.
@@ -71,8 +71,8 @@ namespace galdalio.sw.libary.system.io
         /// <returns>取得したエンティティ</returns>
         public static async Task<T> ReadAsync<T>(string Filename = "", string Path = "") {
             FileInfo FileInfo = new FileInfo(string.Format("{0}.ajson", typeof(T).Name.ToLower()));
-            if (!string.IsNullOrEmpty(Filename)) FileInfo = new FileInfo(string.Format("{0}", Filename));
-            if (!string.IsNullOrEmpty(Path)) FileInfo = new FileInfo(string.Format("{0}", Path));
+            if (!string.IsNullOrEmpty(Filename)) FileInfo = new FileInfo(Filename);
+            if (!string.IsNullOrEmpty(Path)) FileInfo = new FileInfo(Path);
             return await Serialization.DeserializeObjectAsync<T>(await File.ReadStringAsync(FileInfo.FullName));
         }
         #endregion
